@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Init : MonoBehaviour
+{
+    public static int ID = 0;
+    void Start()
+    {
+        TcpSocket.getInstance();
+    }
+
+    public static string getID()
+    {
+        // Starts at 1 and must be called in the same Start order on every client so ids match the
+        // server's echo.
+        ID++;
+        string s = ID.ToString();
+        return s;
+    }
+
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+
+public class TcpSocket : MonoBehaviour
+{
+
+    private static TcpSocket instance;
+
+    private Socket serverSocket;
+    private IPAddress ip;
+    private IPEndPoint ipEnd;
+    private byte[] recvData = new byte[1024];
+    private byte[] sendData = new byte[1024];
+    private string recvStr;
+    private string sendStr;
+    private int recvLen;
+    private Thread connectThread;
+
+    public Dictionary<string, Action<int>> response = new Dictionary<string, Action<int>>();
+
+    public static TcpSocket getInstance()
+    {
+        return instance;
+    }
+
+    void Awake()
+    {
+        instance = this;
+        InitSocket();
+    }
+
+    public void Disconnect()
+    {
+        Debug.Log("Disconnect");
+        if (serverSocket != null)
+        {
+            SocketQuit();
+        }
+    }
+
+    public void InitSocket()
+    {
+        // Fixed server address and port; the connect runs on the background thread so Awake never
+        // blocks.
+        ip = IPAddress.Parse("192.168.30.19");
+        ipEnd = new IPEndPoint(ip, 8877);
+        connectThread = new Thread(new ThreadStart(SocketReceive));
+        connectThread.IsBackground = true;
+        connectThread.Start();
+    }
+
+    private void SocketConnet()
+    {
+        if (serverSocket != null)
+        {
+            serverSocket.Close();
+        }
+        serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        serverSocket.Connect(ipEnd);
+        Debug.Log("Connected");
+    }
+
+    public void SendMsg(string key,int value)
+    {
+        msg m = new msg();
+        m.key = key;
+        m.value = value;
+
+        string s=JsonUtility.ToJson(m);
+
+        sendData = new byte[1024];
+        sendData = System.Text.Encoding.UTF8.GetBytes(s);
+        // Throws if the connection thread has not finished connecting yet, since serverSocket is
+        // still null.
+        serverSocket.Send(sendData, sendData.Length, SocketFlags.None);
+    }
+
+    private void SocketReceive()
+    {
+        SocketConnet();
+        while (true)
+        {
+            recvData = new byte[1024];
+            // Blocks until data arrives; one Receive is treated as one whole JSON message, so
+            // split or merged packets break parsing.
+            recvLen = serverSocket.Receive(recvData);
+            recvStr = System.Text.Encoding.UTF8.GetString(recvData, 0, recvLen);
+            // recvStr and recvLen are shared with Update without locking; a second message
+            // arriving before Update runs overwrites the first.
+            Debug.Log(recvStr);
+        }
+    }
+
+
+    void Update()
+    {
+        // Hands the last received text to the main thread, because Unity objects may only be
+        // touched there.
+        if (recvLen > 0)
+        {
+            loom(recvStr);
+            recvLen = 0;
+        }
+    }
+
+    public void loom(string recvStr)
+    {
+        // Every registered handler with a matching key gets the echoed value; unknown keys are
+        // ignored.
+        msg data=JsonUtility.FromJson<msg>(recvStr);
+        foreach(KeyValuePair<string, Action<int>> kv in response)
+        {
+            if(kv.Key==data.key)
+            {
+                kv.Value.Invoke(JsonUtility.FromJson<msg>(recvStr).value);
+            }
+        }
+    }
+
+
+
+    private void SocketQuit()
+    {
+        if (connectThread != null)
+        {
+            // Abort is needed because Receive blocks and Interrupt alone does not end it.
+            connectThread.Interrupt();
+            connectThread.Abort();
+        }
+        if (serverSocket != null)
+            serverSocket.Close();
+    }
+
+    public void addDic(string s,Action<int> a)
+    {
+        response.Add(s, a);
+    }
+}
