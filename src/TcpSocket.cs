@@ -20,6 +20,8 @@ public class TcpSocket : MonoBehaviour
     private int recvLen;
     private Thread connectThread;
 
+    public string ServerIP = "192.168.30.19";
+
     public Dictionary<string, Action<int>> response = new Dictionary<string, Action<int>>();
 
     public static TcpSocket getInstance()
@@ -44,9 +46,9 @@ public class TcpSocket : MonoBehaviour
 
     public void InitSocket()
     {
-        // Fixed server address and port; the connect runs on the background thread so Awake never
-        // blocks.
-        ip = IPAddress.Parse("192.168.30.19");
+        // Server address from ServerIP and a fixed port; the connect runs on the background thread so
+        // Awake never blocks.
+        ip = IPAddress.Parse(ServerIP);
         ipEnd = new IPEndPoint(ip, 8877);
         connectThread = new Thread(new ThreadStart(SocketReceive));
         connectThread.IsBackground = true;
