@@ -83,17 +83,19 @@ public static class Game
             case "exit": target.SendMessage("OnTriggerExit", player.GetComponent<Collider>()); break;
             case "drag":
                 Frames(Steps(words[2]), () => target.SendMessage("OnMouseDrag"));
+                Print(target);
                 target.SendMessage("OnMouseUp");
                 break;
             case "wait": Frames(Steps(words[1])); break;
             case "show":
                 Console.WriteLine($"Scene {SceneManager.loaded}, cursor {Cursor.lockState}, {(Cursor.visible ? "visible" : "hidden")}");
-                foreach (var o in Engine.objects.Where(o => o.activeInHierarchy))
-                    Console.WriteLine($"  {o.name} [{o.tag}]: {string.Join("; ", o.components)}");
+                foreach (var o in Engine.objects.Where(o => o.activeInHierarchy)) Print(o);
                 break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
     }
+
+    static void Print(GameObject o) => Console.WriteLine($"  {o.name} [{o.tag}]: {string.Join("; ", o.components)}");
 
     static int Steps(string seconds) => (int)Math.Round(float.Parse(seconds) / Time.deltaTime);
 
