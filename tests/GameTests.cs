@@ -277,5 +277,6 @@ public class GameTests : IDisposable
 
         socket.Disconnect();
         Assert.True(Private<Thread>(socket, "connectThread").Join(2000));
+        Assert.False(Private<Socket>(socket, "serverSocket").Connected);
     }
 }
