@@ -127,11 +127,11 @@ public static class Game
     // The player stands at z -6 facing the row of objects at z 0, 5 units apart.
     static void Level()
     {
-        var player = Make("Player", 0, 1, "Player");
+        var player = Make("Player", tag: "Player");
         player.transform.position = new Vector3(0, 1, -6);
         player.Add<CharacterController>(c => { c.radius = 1; c.isGrounded = true; });
         player.Add<AudioSource>();
-        var camera = Make("Camera", 0, 0, "MainCamera", player.transform);
+        var camera = Make("Camera", tag: "MainCamera", parent: player.transform);
         camera.transform.position = player.transform.position + eye;
         camera.Add<Camera>();
         camera.Add<TriggerRay>(t => t.raylength = 3);
