@@ -28,19 +28,17 @@ public class PlatformMove : MonoBehaviour
             // The offset ranges from 0 to 2 × SetDistance, always on the positive side of
             // OriginalPos.
             setPos.x = OriginalPos.x + SetDistance + SetDistance * Mathf.Sin((2*Mathf.PI)/TimeLength * Starting);
-            // Starting advances once per enabled axis, so two axes run the cycle twice as fast.
-            Starting += Time.deltaTime;
         }
         if(MoveYAxis)
         {
             setPos.y = OriginalPos.y + SetDistance + SetDistance * Mathf.Sin((2*Mathf.PI)/TimeLength * Starting);
-            Starting += Time.deltaTime;
         }
         if(MoveZAxis)
         {
             setPos.z = OriginalPos.z + SetDistance + SetDistance * Mathf.Sin((2*Mathf.PI)/TimeLength * Starting);
-            Starting += Time.deltaTime;
         }
+        // Starting advances once a frame, so every enabled axis keeps the same phase and period.
+        Starting += Time.deltaTime;
         transform.position = setPos;
     }
 }
