@@ -9,6 +9,7 @@ public class DeadZone : MonoBehaviour
     {
        // Every collider that enters is moved, not only the player.
        hit.transform.position = ResetPosition;
-       hit.transform.GetComponent<PlayerControl>().FallCounts();
+       if (hit.gameObject.tag == "Player")
+           hit.transform.GetComponent<PlayerControl>().FallCounts();
     }
 }

@@ -35,7 +35,7 @@ public class TriggerRay : MonoBehaviour
                 Debug.Log("Find!!");
             }
         }
-        else if (!Physics.Raycast(_ray, out hit, raylength))
+        else
         {
             if (EventScript.IsFound)
             {

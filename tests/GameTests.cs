@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
@@ -119,6 +120,14 @@ public class GameTests : IDisposable
         var start = Position("Player");
         Do("goto Valve", "enter DeadZone");
         Assert.Equal(0, Vector3.Distance(start, Position("Player")), 3);
+        Assert.Equal("Fall Count - 1", Text("FallCounter"));
+
+        var log = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        Game.Find("DeadZone").SendMessage("OnTriggerEnter", Get<Collider>("Box"));
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal("Fall Count - 1", Text("FallCounter"));
     }
 
@@ -242,6 +251,8 @@ public class GameTests : IDisposable
         Do("look LightSwitch");
         Assert.False(EventScript.IsFound);
         Do("goto Valve");
+        Assert.False(EventScript.IsFound);
+        Do("goto LightSwitch", "goto Valve");
         Assert.False(EventScript.IsFound);
         Assert.Equal(Color.white, Get<Image>("Crosshair").color);
     }
