@@ -3,6 +3,12 @@ using UnityEngine;
 public class Init : MonoBehaviour
 {
     public static int ID = 0;
+    void Awake()
+    {
+        // Each load of the level counts from the start again, as every other client does.
+        ID = 0;
+    }
+
     void Start()
     {
         TcpSocket.getInstance();

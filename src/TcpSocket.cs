@@ -19,6 +19,7 @@ public class TcpSocket : MonoBehaviour
     private string sendStr;
     private int recvLen;
     private Thread connectThread;
+    private Queue<string> received = new Queue<string>();
 
     public string ServerIP = "192.168.30.19";
 
@@ -76,8 +77,12 @@ public class TcpSocket : MonoBehaviour
 
         sendData = new byte[1024];
         sendData = System.Text.Encoding.UTF8.GetBytes(s);
-        // Throws if the connection thread has not finished connecting yet, since serverSocket is
-        // still null.
+        // Nothing can be sent before the connection thread has connected.
+        if (serverSocket == null || !serverSocket.Connected)
+        {
+            Debug.Log("Not connected");
+            return;
+        }
         serverSocket.Send(sendData, sendData.Length, SocketFlags.None);
     }
 
@@ -87,12 +92,17 @@ public class TcpSocket : MonoBehaviour
         while (true)
         {
             recvData = new byte[1024];
-            // Blocks until data arrives; one Receive is treated as one whole JSON message, so
-            // split or merged packets break parsing.
+            // Blocks until data arrives; zero means the server closed the connection. One Receive
+            // may hold several whole JSON messages back to back; one split across two still breaks
+            // parsing.
             recvLen = serverSocket.Receive(recvData);
+            if (recvLen == 0)
+                break;
             recvStr = System.Text.Encoding.UTF8.GetString(recvData, 0, recvLen);
-            // recvStr and recvLen are shared with Update without locking; a second message
-            // arriving before Update runs overwrites the first.
+            // Each message waits in the queue, under its lock, until Update hands it on.
+            lock (received)
+                foreach (string one in recvStr.Replace("}{", "}\n{").Split('\n'))
+                    received.Enqueue(one);
             Debug.Log(recvStr);
         }
     }
@@ -100,13 +110,11 @@ public class TcpSocket : MonoBehaviour
 
     void Update()
     {
-        // Hands the last received text to the main thread, because Unity objects may only be
+        // Hands the received messages to the main thread, because Unity objects may only be
         // touched there.
-        if (recvLen > 0)
-        {
-            loom(recvStr);
-            recvLen = 0;
-        }
+        lock (received)
+            while (received.Count > 0)
+                loom(received.Dequeue());
     }
 
     public void loom(string recvStr)

@@ -50,6 +50,8 @@ public class GameTests : IDisposable
         for (int i = 0; i < 300 && !done(); i++) { Thread.Sleep(10); Game.Frames(1); }
     }
 
+    static string Id(GameObject item) => TcpSocket.getInstance().response.Single(r => r.Value.Target == item.GetComponent<ItemDoSomeThing>()).Key;
+
     static T Private<T>(object of, string field) => (T)of.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(of);
 
     [Fact]
@@ -273,13 +275,21 @@ public class GameTests : IDisposable
 
         using (var other = new TcpClient("127.0.0.1", 8877))
         {
-            var id = socket.response.Single(r => r.Value.Target == door.GetComponent<ItemDoSomeThing>()).Key;
-            other.Client.Send(Encoding.UTF8.GetBytes("{\"key\":\"" + id + "\",\"value\":0}"));
+            var message = "{\"key\":\"" + Id(door) + "\",\"value\":0}";
+            other.Client.Send(Encoding.UTF8.GetBytes(message));
             WaitFor(() => !open.GetBool("door_open"));
             Assert.False(open.GetBool("door_open"));
             other.Client.Send(Encoding.UTF8.GetBytes("{\"key\":\"none\",\"value\":0}"));
             Do("wait 0.5");
             Assert.False(open.GetBool("door_open"));
+
+            // Two messages before one frame, then three in one chunk: each reaches the door.
+            foreach (var (chunks, opened) in new[] { (new[] { message, message }, false), (new[] { message + message + message }, true) })
+            {
+                foreach (var chunk in chunks) { other.Client.Send(Encoding.UTF8.GetBytes(chunk)); Thread.Sleep(200); }
+                Game.Frames(1);
+                Assert.Equal(opened, open.GetBool("door_open"));
+            }
         }
 
         Do("goto Box", "click");
@@ -289,5 +299,22 @@ public class GameTests : IDisposable
         socket.Disconnect();
         Assert.True(Private<Thread>(socket, "connectThread").Join(2000));
         Assert.False(Private<Socket>(socket, "serverSocket").Connected);
+    }
+
+    [Fact]
+    public void AReloadedLevelKeepsItsIdsAndTheThreadEndsWhenTheServerCloses()
+    {
+        Level();
+        var id = Id(Game.Find("Door"));
+        Do("esc", "play");
+        Game.Frames(1);
+        Assert.Equal(id, Id(Game.Find("Door")));
+
+        var socket = TcpSocket.getInstance();
+        WaitFor(() => Private<Socket>(socket, "serverSocket")?.Connected == true);
+        var local = Private<Socket>(socket, "serverSocket").LocalEndPoint;
+        WaitFor(() => { lock (GameServer.clients) return GameServer.clients.Any(c => c.RemoteEndPoint.Equals(local)); });
+        lock (GameServer.clients) GameServer.clients.ForEach(c => c.Shutdown(SocketShutdown.Both));
+        Assert.True(Private<Thread>(socket, "connectThread").Join(2000));
     }
 }
