@@ -137,9 +137,10 @@ public class TcpSocket : MonoBehaviour
     {
         if (connectThread != null)
         {
-            // Abort is needed because Receive blocks and Interrupt alone does not end it.
-            connectThread.Interrupt();
+            // Abort is needed because Receive blocks and Interrupt alone does not end it; it comes
+            // first, since an Interrupt pending when the abort is raised crashes Mono now and then.
             connectThread.Abort();
+            connectThread.Interrupt();
         }
         if (serverSocket != null)
             serverSocket.Close();
