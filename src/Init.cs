@@ -19,8 +19,7 @@ public class Init : MonoBehaviour
         // Starts at 1 and must be called in the same Start order on every client so ids match the
         // server's echo.
         ID++;
-        string s = ID.ToString();
-        return s;
+        return ID.ToString();
     }
 
 }

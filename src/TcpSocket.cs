@@ -16,7 +16,6 @@ public class TcpSocket : MonoBehaviour
     private byte[] recvData = new byte[1024];
     private byte[] sendData = new byte[1024];
     private string recvStr;
-    private string sendStr;
     private int recvLen;
     private Thread connectThread;
     private Queue<string> received = new Queue<string>();
@@ -56,7 +55,7 @@ public class TcpSocket : MonoBehaviour
         connectThread.Start();
     }
 
-    private void SocketConnet()
+    private void SocketConnect()
     {
         if (serverSocket != null)
         {
@@ -75,7 +74,6 @@ public class TcpSocket : MonoBehaviour
 
         string s=JsonUtility.ToJson(m);
 
-        sendData = new byte[1024];
         sendData = System.Text.Encoding.UTF8.GetBytes(s);
         // Nothing can be sent before the connection thread has connected.
         if (serverSocket == null || !serverSocket.Connected)
@@ -88,7 +86,7 @@ public class TcpSocket : MonoBehaviour
 
     private void SocketReceive()
     {
-        SocketConnet();
+        SocketConnect();
         while (true)
         {
             recvData = new byte[1024];
@@ -126,7 +124,7 @@ public class TcpSocket : MonoBehaviour
         {
             if(kv.Key==data.key)
             {
-                kv.Value.Invoke(JsonUtility.FromJson<msg>(recvStr).value);
+                kv.Value.Invoke(data.value);
             }
         }
     }
