@@ -50,7 +50,7 @@ public class ItemDoSomeThing : MonoBehaviour
                 break;
             case ItemEffect.Force:
                 // Pushes away from the player: dir points from the object to the camera, so the
-                // force is negated; 250 thrust along a unit-length 2 dir gives 500.
+                // force is negated; dir is not normalised, so a farther player pushes harder.
                 GetComponent<Rigidbody>().AddForce(-TriggerRay.dir * thrust);
                 Debug.Log("Force!!");
                 break;
